@@ -1,0 +1,121 @@
+namespace AutoMate.Triggers.Stock.UI.Editors
+{
+	using AutoMate.Triggers.UI;
+	using AutoMate.Triggers.UI.WPF;
+	using System.Windows;
+	using AutoMate.Triggers.Stock.Binders;
+	using AutoMate.Triggers.Stock.UI.Controls.WMI;
+	using System.Windows.Controls;
+	using System.Windows.Threading;
+	using System.Management;
+	using System;
+	using System.Collections.Generic;
+	using AutoMate.Resources.Triggers.Base;
+	using __TNS__SharePoint__ = global::AutoMate.Resources.Triggers.SharePoint.R;
+
+	/// <summary>
+	/// Interaction logic for SharePointEditor.xaml
+	/// </summary>
+	[TriggerEditor(typeof(SharePointTrigger))]
+	public partial class SharePointEditor : TriggerEditor
+	{
+		#region Constructors
+
+		public SharePointEditor()
+		{
+			InitializeComponent();
+
+			this.TriggerChanged += new TriggerChangedEventHandler(this.FileEditor_TriggerChanged);
+			this.TriggerChanging += new TriggerChangingEventHandler(this.FileEditor_TriggerChanging);
+			this.TriggerValidating += new TriggerValidatingEventHandler(this.FileEditor_TriggerValidating);
+		}
+		#endregion
+
+		#region event handlers
+
+		private void FileEditor_TriggerChanging(object sender, TriggerChangingEventArgs args)
+		{
+			var b = args.Binder as SharePointBinder;
+			// The password box is not data-bound, so its value is copied into the binder before
+			// the trigger is saved.
+			b.Password = txtPassword.Password;
+		}
+
+		private void FileEditor_TriggerChanged(object sender, TriggerChangedEventArgs args)
+		{
+			var b = args.Binder as SharePointBinder;
+			// Reload the password box from the binder whenever a different trigger is loaded,
+			// keeping the two in sync.
+			txtPassword.Password = b.Password;
+			expGeneral.IsExpanded = true;
+		}
+		private void FileEditor_TriggerValidating(object sender, TriggerValidatingEventArgs args)
+		{
+			// Starts invalid so that any early return below leaves the trigger rejected; only the
+			// final line marks it valid.
+			args.IsValid = false;
+			var b = args.Binder as SharePointBinder;
+			if (!base.Validate(txtSiteURL, !string.IsNullOrWhiteSpace(txtSiteURL.Text), __TNS__SharePoint__.ErrorSharePointMissingSiteURL))
+				return;
+
+			// The list name is only required when the scope is a single list; other scopes save
+			// without it.
+			if (b.Scope == ScopeType.List)
+				if (!base.Validate(txtList, !string.IsNullOrWhiteSpace(txtList.Text), __TNS__SharePoint__.ErrorSharePointMissingList))
+					return;
+
+			if (!b.ItemAdded &&
+					!b.ItemUpdated &&
+					!b.ItemDeleted &&
+					!b.ItemCheckedIn &&
+					!b.ItemCheckedOut &&
+					!b.ItemUncheckedOut &&
+					!b.ItemFileMoved &&
+					!b.ItemAttachmentAdded &&
+					!b.ItemAttachmentDeleted &&
+					!b.FieldAdded &&
+					!b.FieldUpdated &&
+					!b.FieldDeleted &&
+					!b.EmailReceived &&
+					!b.WorkflowStarted &&
+					!b.WorkflowPostponed &&
+					!b.WorkflowCompleted &&
+					!b.ListAdded &&
+					!b.ListDeleted &&
+					!b.GroupAdded &&
+					!b.GroupUpdated &&
+					!b.GroupDeleted &&
+					!b.GroupUserAdded &&
+					!b.GroupUserDeleted &&
+					!b.RoleDefinitionAdded &&
+					!b.RoleDefinitionUpdated &&
+					!b.RoleDefinitionDeleted &&
+					!b.RoleAssignmentAdded &&
+					!b.RoleAssignmentDeleted)
+				if (!base.ValidatePlain(chbItemAdded, false, __TNS__SharePoint__.ErrorSharePointNoWatch))
+					return;
+
+			//users
+			if (b.UserMode == FileUserMode.UseSpecific)
+				if (!base.Validate(txtUsername, !(string.IsNullOrEmpty(txtUsername.Text)), __TNS__SharePoint__.ErrorSharePointMissingUsername))
+					return;
+
+			args.IsValid = true;
+		}
+		private void chbItemAdded_LostFocus(object sender, RoutedEventArgs e)
+		{
+			// Clears the "no watch" error once the user moves off the checkbox, so it does not
+			// linger after a choice is made.
+			base.ClearPlainValidation(chbItemAdded);
+		}
+
+		private void txtUsername_TextChanged(object sender, RoutedPropertyChangedEventArgs<string> e)
+		{
+			// A username containing "@" carries its own domain, so the separate domain box is
+			// disabled.
+			txtDomain.IsEnabled = !(txtUsername.Text.Contains("@"));
+		}
+
+		#endregion
+	}
+}
