@@ -10,6 +10,7 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Management;
+using EnumerationOptions = System.Management.EnumerationOptions;
 using System.IO;
 using System.Reflection;
 using AutoMate.Triggers;
