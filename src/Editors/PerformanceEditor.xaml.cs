@@ -332,7 +332,7 @@ namespace AutoMate.Triggers.Stock.UI.Editors
         {
             try
             {
-                Cursor.Current = Cursors.WaitCursor;
+                System.Windows.Forms.Cursor.Current = Cursors.WaitCursor;
                 if (cmbCategories.SelectedIndex != -1)
                 {
                     // The old instances are cleared before the refetch so a failing lookup leaves
@@ -373,7 +373,7 @@ namespace AutoMate.Triggers.Stock.UI.Editors
                         lbxCounters.SelectedIndex = 0;
                     }
                 }
-                Cursor.Current = Cursors.Default;
+                System.Windows.Forms.Cursor.Current = Cursors.Default;
             }
             catch
             {
@@ -386,7 +386,7 @@ namespace AutoMate.Triggers.Stock.UI.Editors
                     if (!Validate(txtComputer, false, R.ErrorPerformanceConnection))return;
                 }
 
-                Cursor.Current = Cursors.Default;                            
+                System.Windows.Forms.Cursor.Current = Cursors.Default;                            
             }
         }
 
