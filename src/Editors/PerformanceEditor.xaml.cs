@@ -34,6 +34,7 @@ namespace AutoMate.Triggers.Stock.UI.Editors
             lbxCounters.ItemsSource = Counters;
             lbxInstances.ItemsSource = Instances;
             TriggerChanged += PerformanceEditor_TriggerChanged;
+            TriggerChanging += PerformanceEditor_TriggerChanging;
             TriggerValidating += PerformanceEditor_TriggerValidating;
             // Categories are first filled from the local machine, so the list is usable before a
             // computer name is entered.
@@ -57,6 +58,17 @@ namespace AutoMate.Triggers.Stock.UI.Editors
             // current selection.
             expGeneral.IsExpanded = true;
             GetHelp();
+        }
+
+        /// <summary>
+        ///   Happens before the trigger is saved. The instance and counter lists are refilled by code
+        ///   rather than bound, so their selections are copied into the binder here.
+        /// </summary>
+        private void PerformanceEditor_TriggerChanging(object sender, TriggerChangingEventArgs args)
+        {
+            var binder = args.Binder as PerformanceBinder;
+            binder.Instance = lbxInstances.SelectedItem as string;
+            binder.Counter = lbxCounters.SelectedItem as string;
         }
 
         /// <summary>
