@@ -56,6 +56,7 @@ namespace AutoMate.Triggers.Stock.UI.Editors
 			base.TriggerChanged += this.WMIEditor_TriggerChanged;
 			base.TriggerChanging += this.WMIEditor_TriggerChanging;
 			base.TriggerValidating += this.WMIEditor_TriggerValidating;
+			base.EditorDestroying += this.WMIQueryEditor_EditorDestroying;
 			// The collection is created before the worker starts, because the worker adds to it
 			// through the dispatcher.
 			this.Namespaces = new ObservableCollection<string>();
