@@ -68,12 +68,5 @@ namespace ActiproSoftware.Windows.Controls.Editors
             CommitText();
             base.OnLostKeyboardFocus(e);
         }
-
-        protected override void OnLostFocus(RoutedEventArgs e)
-        {
-            // Runs before LostFocus handlers set in XAML, so they see the committed value.
-            CommitText();
-            base.OnLostFocus(e);
-        }
     }
 }
