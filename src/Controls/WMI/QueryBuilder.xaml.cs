@@ -1196,7 +1196,7 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
 
         /// <summary>
         /// Runs "select * from &lt;class&gt;" and, for each instance, makes one condition per
-        /// selected non-array property. The instances are labelled "Object 1", "Object 2" and so on
+        /// selected non-array property whose value is not null. The instances are labelled "Object 1", "Object 2" and so on
         /// in the order they are enumerated. String properties are quoted and trailing whitespace
         /// is trimmed, so Name "svc " gives "Name = 'svc'"; other types give, for example,
         /// "ProcessId = 4". Items go to the UI in batches of 41 at ApplicationIdle priority.
@@ -1241,7 +1241,7 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
                     {
                         if (!this.bwValue.CancellationPending)
                         {
-                            if (value.Properties[key].IsArray)
+                            if (value.Properties[key].IsArray || value.GetPropertyValue(key) == null)
                             {
                                 continue;
 
