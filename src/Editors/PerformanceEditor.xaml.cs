@@ -112,6 +112,8 @@ namespace AutoMate.Triggers.Stock.UI.Editors
                 pc.MachineName = GetMachineName();
                 pc.CounterName = counterName;
                 pc.CategoryName = category;
+                // A multi-instance category needs the selected instance; a single-instance one has none.
+                pc.InstanceName = lbxInstances.SelectedItem as string ?? string.Empty;
                 return pc.CounterHelp;
             }
         }
@@ -400,6 +402,21 @@ namespace AutoMate.Triggers.Stock.UI.Editors
 
                 System.Windows.Forms.Cursor.Current = Cursors.Default;                            
             }
+        }
+
+        /// <summary>
+        ///   Computer name entered, so the categories are read again from that computer
+        /// </summary>
+        private void txtComputer_LostFocus(object sender, System.Windows.RoutedEventArgs e)
+        {
+            if (PerformanceBinder.ComputerType != ComputerType.OtherComputer || string.IsNullOrEmpty(txtComputer.Text))
+                return;
+
+            // The chosen category stays selected when the other computer has it too.
+            string category = cmbCategories.SelectedItem as string;
+            GetCategories(txtComputer.Text);
+            if (category != null && Categories.Contains(category))
+                cmbCategories.SelectedItem = category;
         }
 
         private void lbxCounters_SelectionChanged(object sender, SelectionChangedEventArgs e)
