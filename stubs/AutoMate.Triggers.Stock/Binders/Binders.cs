@@ -120,7 +120,7 @@ namespace AutoMate.Triggers.Stock.Binders
         public string Password { get; set => SetProperty(ref field, value); }
         public string Domain { get; set => SetProperty(ref field, value); }
         public ScopeType Scope { get; set => SetProperty(ref field, value); }
-        public FileUserMode UserMode { get; set => SetProperty(ref field, value); }
+        public FileUserMode UserMode { get; set => SetProperty(ref field, value); } = FileUserMode.DefaultUser;
         public bool ItemAdded { get; set => SetProperty(ref field, value); }
         public bool ItemUpdated { get; set => SetProperty(ref field, value); }
         public bool ItemDeleted { get; set => SetProperty(ref field, value); }
