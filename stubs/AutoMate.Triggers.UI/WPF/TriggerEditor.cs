@@ -90,7 +90,10 @@ namespace AutoMate.Triggers.UI.WPF
         }
     }
 
-    /// <summary>A failed check shown on an element: its message as the tool tip and, on a control, a red border.</summary>
+    /// <summary>
+    /// A failed check shown on an element: its message as the tool tip and, on a control, a red border.
+    /// Each collapsed expander around the element is opened, so the mark can be seen and take the focus.
+    /// </summary>
     internal static class ValidationMark
     {
         public static void Show(FrameworkElement element, string message)
@@ -98,6 +101,16 @@ namespace AutoMate.Triggers.UI.WPF
             element.ToolTip = message;
             if (element is Control control)
                 control.BorderBrush = Brushes.Red;
+
+            for (DependencyObject parent = element; parent != null;
+                 parent = LogicalTreeHelper.GetParent(parent) ?? (parent is Visual ? VisualTreeHelper.GetParent(parent) : null))
+            {
+                if (parent is Expander expander)
+                    expander.IsExpanded = true;
+            }
+
+            // Lays the opened content out now, so the focus that follows reaches a visible control.
+            element.UpdateLayout();
         }
 
         public static void Clear(FrameworkElement element)
