@@ -352,6 +352,8 @@ namespace AutoMate.Triggers.Stock.UI.Controls.Schedule {
                     ex.Mode           = ExclusionMode.Holidays;
                     ex.HolidayCountry = cboCountry.Text;
                 } else {
+                    // The time range alone: mode None, as BindData reads it back.
+                    ex.Mode = ExclusionMode.None;
                     SetStartAndEndTime(ex, startTime, endTime);
                 }
             } else if (cboDoNotTrigger.SelectedIndex == 5) {
@@ -405,10 +407,9 @@ namespace AutoMate.Triggers.Stock.UI.Controls.Schedule {
                     return false;
                 }
             } else if (cboDoNotTrigger.SelectedIndex == 4 || cboDoNotTrigger.SelectedIndex == 5) {
-                // The country is required only while the time range is disabled, which is when
-                // index 4 means holidays. At index 5 with an enabled time range, no country check
-                // runs.
-                if (!pnlTimeRange.IsEnabled && cboCountry.SelectedIndex == -1) {
+                // The country is required for the holidays item: index 5, or index 4 while the
+                // time range is disabled.
+                if ((cboDoNotTrigger.SelectedIndex == 5 || !pnlTimeRange.IsEnabled) && cboCountry.SelectedIndex == -1) {
                     MessageBox.Show(R.TriggersScheduleExcludeDetailValidationNoCountry4,
                                     R.TriggersScheduleExcludeDetailWindowTitle, MessageBoxButton.OK, MessageBoxImage.Error);
                     cboCountry.Focus();
