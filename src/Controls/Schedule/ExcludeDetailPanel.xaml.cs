@@ -483,9 +483,12 @@ namespace AutoMate.Triggers.Stock.UI.Controls.Schedule {
             if (chkExcludeDayExpression.IsChecked.Value && dateExcludeDay.SelectedDate.HasValue) {
                     //convert the datepicker value to an expression
                     txtExcludeDay.Text = DateToExpression(dateExcludeDay.SelectedDate.Value);
+            } else if (!chkExcludeDayExpression.IsChecked.Value && !string.IsNullOrWhiteSpace(txtExcludeDay.Text)) {
+                // Leaving expression mode parses the text back; unrecognised text gives 1899-12-30.
+                dateExcludeDay.SelectedDate = ExpressionToDate(txtExcludeDay.Text.Trim());
             } else {
-                // Leaving expression mode resets the picker to today rather than parsing the text.
-                // A check with no picked date lands here too.
+                // With no text to parse back, or a check with no picked date, the picker is set
+                // to today.
                 dateExcludeDay.SelectedDate = DateTime.Today;
             }
         }
