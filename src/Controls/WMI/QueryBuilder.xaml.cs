@@ -43,7 +43,6 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
         /// way a selection made in code does not start a new class fetch.
         /// </summary>
         volatile bool bFire = true;    // to check selection changed event fire once;
-        ConnectionOptions ConnOpts;
 
         BackgroundWorker bwNamespace;
         BackgroundWorker bwClass;
@@ -796,7 +795,8 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
         /// </summary>
         private void ConnectServer(out ManagementScope Scope, string root)
         {
-            ConnOpts = new ConnectionOptions();
+            // Each call has its own options, since the workers connect at the same time.
+            ConnectionOptions ConnOpts = new ConnectionOptions();
             ConnOpts.Authentication = AuthenticationLevel.PacketPrivacy;
             ConnOpts.Impersonation = ImpersonationLevel.Impersonate;
             ConnOpts.EnablePrivileges = true;
@@ -823,7 +823,7 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
             }
             else
             {
-                ConnOpts.Authority = "ntdlmdomain:" + Userinfo.machinedomain;
+                ConnOpts.Authority = "ntlmdomain:" + Userinfo.machinedomain;
             }
 
 
