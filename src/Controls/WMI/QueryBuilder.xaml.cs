@@ -38,7 +38,7 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
         userinfo Userinfo = new userinfo();
 
         /// <summary>
-        /// Cleared by SetMatchingIndex just before it selects a namespace in code.
+        /// Cleared by SetIndex just before it selects another namespace in code.
         /// listNamespace_SelectionChanged then sees false, sets it back to true and returns. This
         /// way a selection made in code does not start a new class fetch.
         /// </summary>
@@ -766,16 +766,15 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
         }
 
         /// <summary>
-        /// Selects the first item equal to item, using an exact, case-sensitive match. If nothing
-        /// matches, nothing happens and bFire stays true.
+        /// Selects the first item equal to item, using an exact, case-sensitive match; a value item
+        /// matches on its condition text. If nothing matches, nothing happens.
         /// </summary>
         private void SetMatchingIndex(ListView listview, string item)
         {
             for (int i=0; i < listview.Items.Count; i++)
             {
-                if ((string)listview.Items[i] ==item)
+                if (((listview.Items[i] as ValueItem)?.Child ?? listview.Items[i] as string) == item)
                 {
-                    bFire = false;
                     listview.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal,
                     new SetIndexDelegate(SetIndex),i, listview, item);
                     return;
@@ -784,6 +783,8 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
         }
         private void SetIndex(int index, ListView listview, string item)
         {
+            // Only a change of the namespace selection raises the handler that sets bFire back.
+            bFire = listview != listNamespace || listview.SelectedIndex == index;
             listview.SelectedIndex = index;
             listview.ScrollIntoView(item);
         }
