@@ -1198,8 +1198,9 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
         /// <summary>
         /// Runs "select * from &lt;class&gt;" and, for each instance, makes one condition per
         /// selected non-array property whose value is not null. The instances are labelled "Object 1", "Object 2" and so on
-        /// in the order they are enumerated. String properties are quoted and trailing whitespace
-        /// is trimmed, so Name "svc " gives "Name = 'svc'"; other types give, for example,
+        /// in the order they are enumerated. String, date-time and reference properties are quoted,
+        /// with backslashes and quotes escaped, and trailing whitespace is trimmed, so Name "svc "
+        /// gives "Name = 'svc'"; other types give, for example,
         /// "ProcessId = 4". Items go to the UI in batches of 41 at ApplicationIdle priority.
         /// </summary>
         private bool FetchValuesFromWMI(DoWorkEventArgs e)
@@ -1247,9 +1248,9 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
                                 continue;
 
                             }
-                            if (value.Properties[key].Type.ToString().Equals("String"))
+                            if (new[] { "String", "DateTime", "Reference" }.Contains(value.Properties[key].Type.ToString()))
                             {
-                                string condition = temp + key + " = '" + value.GetPropertyValue(key).ToString().TrimEnd() + "'";
+                                string condition = temp + key + " = '" + value.GetPropertyValue(key).ToString().TrimEnd().Replace(@"\", @"\\").Replace("'", @"\'") + "'";
                                 ValueItem item = new ValueItem(condition, tempParent);
                                 valueItemList.Add(item);
 
