@@ -1319,26 +1319,26 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
         #region Build WQL  ==================================================
 
         /// <summary>
-        /// Rebuilds WQL from the selected conditions, joined with AND. TrimEnd removes trailing
-        /// characters from the connector's set, which takes off the last "\r\n\tAND ". For example,
-        /// the selections "A = 1" and "B = 2" give "SELECT * \r\n\tFROM C\r\n\tWHERE A = 1\r\n\tAND
-        /// B = 2".
+        /// Rebuilds WQL from the selected conditions, joined with AND; the last connector is cut
+        /// off, and with no selection there is no WHERE. For example, the selections "A = 1" and
+        /// "B = 2" give "SELECT * \r\n\tFROM C\r\n\tWHERE A = 1\r\n\tAND B = 2".
         /// </summary>
         private void listValue_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            WQL = "SELECT * \r\n\tFROM " + Class + "\r\n\tWHERE ";
-            if (listValue.SelectedItems == null)
+            WQL = "SELECT * \r\n\tFROM " + Class;
+            if (listValue.SelectedItems == null || listValue.SelectedItems.Count == 0)
             {
             }
             else
             {
+                WQL += "\r\n\tWHERE ";
                 string connector = "\r\n\tAND ";
                 foreach (ValueItem selectedValue in listValue.SelectedItems)
                 {
                     WQL += selectedValue.Child + connector;
                 }
 
-                WQL = WQL.TrimEnd(connector.ToCharArray());
+                WQL = WQL.Substring(0, WQL.Length - connector.Length);
             }
         }
 
