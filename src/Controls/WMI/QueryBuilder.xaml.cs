@@ -1586,7 +1586,8 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
         /// <summary>
         /// Up on the first item returns to the search box. Right focuses the class list's selected
         /// item, or its first item if none is selected. This only happens once its containers
-        /// exist, so the container lookup returns an item.
+        /// exist; an item filtered out or scrolled out of a virtualised list has none, and then
+        /// only the list gets the focus.
         /// </summary>
         private void listNamespace_PreviewKeyDown(object sender, KeyEventArgs e)
         {
@@ -1611,7 +1612,7 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
                             li = (ListViewItem)this.listClass.ItemContainerGenerator.ContainerFromIndex(0);
 
                         this.listClass.Focus();
-                        li.Focus();
+                        li?.Focus();
                     }
                 }
             }
@@ -1644,7 +1645,7 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
                             li = (ListViewItem)this.listProperty.ItemContainerGenerator.ContainerFromIndex(0);
 
                         this.listProperty.Focus();
-                        li.Focus();
+                        li?.Focus();
                     }
                 }
             }
@@ -1661,7 +1662,7 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
                             li = (ListViewItem)this.listNamespace.ItemContainerGenerator.ContainerFromIndex(0);
 
                         this.listNamespace.Focus();
-                        li.Focus();
+                        li?.Focus();
                     }
                 }
             }
@@ -1694,7 +1695,7 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
                         else
                             li = (ListViewItem)this.listValue.ItemContainerGenerator.ContainerFromIndex(0);
                         this.listValue.Focus();
-                        li.Focus();
+                        li?.Focus();
                     }
                 }
             }
@@ -1710,7 +1711,7 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
                         else
                             li = (ListViewItem)this.listClass.ItemContainerGenerator.ContainerFromIndex(0);
                         this.listClass.Focus();
-                        li.Focus();
+                        li?.Focus();
                     }
                 }
             }
@@ -1743,7 +1744,7 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
                             li = (ListViewItem)this.listProperty.ItemContainerGenerator.ContainerFromIndex(0);
 
                         this.listProperty.Focus();
-                        li.Focus();
+                        li?.Focus();
                     }
                 }
             }
