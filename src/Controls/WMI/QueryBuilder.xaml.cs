@@ -854,12 +854,12 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
 
 
 
-                ManagementClass nsClass = new ManagementClass(Scope, new ManagementPath("__namespace"), null);
+                using ManagementClass nsClass = new ManagementClass(Scope, new ManagementPath("__namespace"), null);
                 // Instance enumeration on each namespace times out after 3 seconds.
                 nsClass.Options.Timeout = new TimeSpan(0, 0, 0, 3);
 
 
-                ManagementObjectCollection nsInstances = nsClass.GetInstances();
+                using ManagementObjectCollection nsInstances = nsClass.GetInstances();
 
                 if (this.bwNamespace.CancellationPending)
                 {
@@ -971,20 +971,18 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
                 }
                 ManagementScope Scope;
                 ConnectServer(out Scope, this.Namespace);
-                ManagementObjectSearcher result;
                 EnumerationOptions enumOptions = null;
 
 
                 // meta_class returns class definitions rather than instances.
                 WqlObjectQuery query = new WqlObjectQuery("select * from meta_class");
 
-                result = new ManagementObjectSearcher(Scope, query, enumOptions);
+                using ManagementObjectSearcher result = new ManagementObjectSearcher(Scope, query, enumOptions);
                 result.Options.Timeout = new TimeSpan(0, 0, 0, 3);
 
 
 
-                ManagementObjectCollection retCollection;
-                retCollection = result.Get();
+                using ManagementObjectCollection retCollection = result.Get();
 
                 List<string> classList = new List<string>();
                 classList.Clear();
@@ -1118,7 +1116,7 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
                 // opt is built but never passed to the class.
                 ObjectGetOptions opt = new ObjectGetOptions(null, TimeSpan.MaxValue, true);
 
-                ManagementClass classInstance = new ManagementClass(Scope,
+                using ManagementClass classInstance = new ManagementClass(Scope,
                                                 new ManagementPath(this.Class), null);
                 classInstance.Options.UseAmendedQualifiers = true;
 
@@ -1219,8 +1217,8 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
                 ConnectServer(out Scope, this.Namespace);
                 string querystring = "select * from " + this.Class;
 
-                ManagementObjectSearcher query = new ManagementObjectSearcher(Scope, new WqlObjectQuery(querystring), null);
-                ManagementObjectCollection coll1 = query.Get();
+                using ManagementObjectSearcher query = new ManagementObjectSearcher(Scope, new WqlObjectQuery(querystring), null);
+                using ManagementObjectCollection coll1 = query.Get();
                 int i = 1;
                 List<ValueItem> valueItemList = new List<ValueItem>();
                 foreach (ManagementObject value in coll1)
