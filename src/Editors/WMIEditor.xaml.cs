@@ -201,11 +201,12 @@ namespace AutoMate.Triggers.Stock.UI.Editors
 			{
 				string path = @"\\.\" + root;
 				var scope = new ManagementScope(path);
-				var nScope = new ManagementClass(scope, new ManagementPath("__namespace"), null);
+				using var nScope = new ManagementClass(scope, new ManagementPath("__namespace"), null);
 				// A 3-second timeout keeps one unresponsive namespace from stalling the whole
 				// scan.
 				nScope.Options.Timeout = new TimeSpan(0, 0, 3);
-				foreach (ManagementObject o in nScope.GetInstances())
+				using var instances = nScope.GetInstances();
+				foreach (ManagementObject o in instances)
 				{
 					// if pending cancel requested, don't execute 
 					if (!bwNamespace.CancellationPending)
