@@ -311,9 +311,13 @@ namespace AutoMate.Triggers.Stock.UI.Editors
                             aCounters.Add(performanceCounter.CounterName);
                     }
                 }
-                // The list has been refilled from the local machine before this rethrow, so the
+                // The list is refilled from the local machine before this rethrow, so the
                 // caller's handler sees RemoteFailed set and reports a connection error while the
                 // counters shown are local ones.
+                aCounters.Sort();
+                Counters.Clear();
+                foreach (string aCounter in aCounters)
+                    Counters.Add(aCounter);
                 throw;
             }
 
@@ -397,7 +401,7 @@ namespace AutoMate.Triggers.Stock.UI.Editors
                 if (PerformanceBinder.ComputerType == ComputerType.OtherComputer && RemoteFailed)
                 {
                     RemoteFailed = false;
-                    if (!Validate(txtComputer, false, R.ErrorPerformanceConnection))return;
+                    Validate(txtComputer, false, R.ErrorPerformanceConnection);
                 }
 
                 System.Windows.Forms.Cursor.Current = Cursors.Default;                            
