@@ -84,8 +84,8 @@ namespace AutoMate.Triggers.Stock.UI
                 {
                     if (!string.IsNullOrWhiteSpace(trig.VectorDrawingBrush))
                     {
-                        // A non-Brush result from the cast is null, so null can be stored here.
-                        drawing = XamlReader.Parse(trig.VectorDrawingBrush) as Brush;
+                        // A non-Brush result from the cast is null, and the brush stays transparent.
+                        drawing = XamlReader.Parse(trig.VectorDrawingBrush) as Brush ?? Brushes.Transparent;
                     }
 
                 }
