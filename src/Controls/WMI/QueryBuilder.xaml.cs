@@ -786,7 +786,7 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
             // Only a change of the namespace selection raises the handler that sets bFire back.
             bFire = listview != listNamespace || listview.SelectedIndex == index;
             listview.SelectedIndex = index;
-            listview.ScrollIntoView(item);
+            listview.ScrollIntoView(listview.Items[index]);
         }
 
 
