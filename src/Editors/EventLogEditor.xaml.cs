@@ -10,7 +10,7 @@ namespace AutoMate.Triggers.Stock.UI.Editors
 	using Microsoft.Win32;
 	using System.Collections.Generic;
 	using AutoMate.Resources.Triggers.Base;
-	using __TNS__EVENT__ = global::AutoMate.Resources.Triggers.EventLog.R;
+	using R = global::AutoMate.Resources.Triggers.EventLog.R;
 
 	/// <summary>
 	/// Interaction logic for EventLogEditor.xaml
@@ -41,7 +41,7 @@ namespace AutoMate.Triggers.Stock.UI.Editors
 			cmbSource.ItemsSource = Sources;
 			// The "all sources" entry is a display item added to the source list, not a registry
 			// source name.
-			cmbSource.SelectedValue = __TNS__EVENT__.TriggersEventGeneralAllSources;
+			cmbSource.SelectedValue = R.TriggersEventGeneralAllSources;
 
 			this.TriggerChanged += new TriggerChangedEventHandler(this.EventLogEditor_TriggerChanged);
 			this.TriggerValidating += new TriggerValidatingEventHandler(this.EventLogEditor_TriggerValidating);
@@ -71,13 +71,13 @@ namespace AutoMate.Triggers.Stock.UI.Editors
 		{
 			args.IsValid = false;
 
-			if (!base.Validate(cmbLog, !string.IsNullOrEmpty(cmbLog.Text), __TNS__EVENT__.ErrorEventLogMissingLog))
+			if (!base.Validate(cmbLog, !string.IsNullOrEmpty(cmbLog.Text), R.ErrorEventLogMissingLog))
 				return;
-			if (!base.Validate(cmbSource, !string.IsNullOrEmpty(cmbSource.Text), __TNS__EVENT__.ErrorEventLogMissingSource))
+			if (!base.Validate(cmbSource, !string.IsNullOrEmpty(cmbSource.Text), R.ErrorEventLogMissingSource))
 				return;
-			if (!base.Validate(cmbCategory, !string.IsNullOrEmpty(cmbCategory.Text), __TNS__EVENT__.ErrorEventLogMissingCategory))
+			if (!base.Validate(cmbCategory, !string.IsNullOrEmpty(cmbCategory.Text), R.ErrorEventLogMissingCategory))
 				return;
-			if (!base.Validate(txtDescription, !string.IsNullOrWhiteSpace(txtDescription.Text), __TNS__EVENT__.ErrorEventLogMissingDescription))
+			if (!base.Validate(txtDescription, !string.IsNullOrWhiteSpace(txtDescription.Text), R.ErrorEventLogMissingDescription))
 				return;
 
 			args.IsValid = true;
@@ -120,7 +120,7 @@ namespace AutoMate.Triggers.Stock.UI.Editors
 			{
 				Sources.Clear();
 				// "All sources" is always the first entry, so index 0 selects it.
-				Sources.Add(__TNS__EVENT__.TriggersEventGeneralAllSources);
+				Sources.Add(R.TriggersEventGeneralAllSources);
 
 				if (cmbLog.SelectedIndex != -1)
 				{

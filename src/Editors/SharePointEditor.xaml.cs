@@ -11,7 +11,7 @@ namespace AutoMate.Triggers.Stock.UI.Editors
 	using System;
 	using System.Collections.Generic;
 	using AutoMate.Resources.Triggers.Base;
-	using __TNS__SharePoint__ = global::AutoMate.Resources.Triggers.SharePoint.R;
+	using R = global::AutoMate.Resources.Triggers.SharePoint.R;
 
 	/// <summary>
 	/// Interaction logic for SharePointEditor.xaml
@@ -55,13 +55,13 @@ namespace AutoMate.Triggers.Stock.UI.Editors
 			// final line marks it valid.
 			args.IsValid = false;
 			var b = args.Binder as SharePointBinder;
-			if (!base.Validate(txtSiteURL, !string.IsNullOrWhiteSpace(txtSiteURL.Text), __TNS__SharePoint__.ErrorSharePointMissingSiteURL))
+			if (!base.Validate(txtSiteURL, !string.IsNullOrWhiteSpace(txtSiteURL.Text), R.ErrorSharePointMissingSiteURL))
 				return;
 
 			// The list name is only required when the scope is a single list; other scopes save
 			// without it.
 			if (b.Scope == ScopeType.List)
-				if (!base.Validate(txtList, !string.IsNullOrWhiteSpace(txtList.Text), __TNS__SharePoint__.ErrorSharePointMissingList))
+				if (!base.Validate(txtList, !string.IsNullOrWhiteSpace(txtList.Text), R.ErrorSharePointMissingList))
 					return;
 
 			if (!b.ItemAdded &&
@@ -92,12 +92,12 @@ namespace AutoMate.Triggers.Stock.UI.Editors
 					!b.RoleDefinitionDeleted &&
 					!b.RoleAssignmentAdded &&
 					!b.RoleAssignmentDeleted)
-				if (!base.ValidatePlain(chbItemAdded, false, __TNS__SharePoint__.ErrorSharePointNoWatch))
+				if (!base.ValidatePlain(chbItemAdded, false, R.ErrorSharePointNoWatch))
 					return;
 
 			//users
 			if (b.UserMode == FileUserMode.UseSpecific)
-				if (!base.Validate(txtUsername, !(string.IsNullOrEmpty(txtUsername.Text)), __TNS__SharePoint__.ErrorSharePointMissingUsername))
+				if (!base.Validate(txtUsername, !(string.IsNullOrEmpty(txtUsername.Text)), R.ErrorSharePointMissingUsername))
 					return;
 
 			args.IsValid = true;

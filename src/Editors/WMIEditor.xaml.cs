@@ -12,7 +12,7 @@ namespace AutoMate.Triggers.Stock.UI.Editors
 	using System.Collections.ObjectModel;
 	using System;
 	using AutoMate.Resources.Triggers.Base;
-	using __TNS__WMI__ = global::AutoMate.Resources.Triggers.WMI.R;
+	using R = global::AutoMate.Resources.Triggers.WMI.R;
 
 	/// <summary>
 	/// Interaction logic for WMIEditor.xaml
@@ -154,34 +154,34 @@ namespace AutoMate.Triggers.Stock.UI.Editors
 		{
 			args.IsValid = false;
 
-			if (!base.Validate(txtWQL, !string.IsNullOrEmpty(txtWQL.Text), __TNS__WMI__.ErrorWMIMissingWQL))
+			if (!base.Validate(txtWQL, !string.IsNullOrEmpty(txtWQL.Text), R.ErrorWMIMissingWQL))
 				return;
 
-			if (!base.Validate(cmbNamespace, !string.IsNullOrEmpty(cmbNamespace.Text), __TNS__WMI__.ErrorWMIMissingNamespace))
+			if (!base.Validate(cmbNamespace, !string.IsNullOrEmpty(cmbNamespace.Text), R.ErrorWMIMissingNamespace))
 				return;
 
 			//users
 			if (radUseRemote.IsChecked == true)
 			{
-				if (!base.Validate(txtRemoteComputer, !(string.IsNullOrEmpty(txtRemoteComputer.Text)), __TNS__WMI__.ErrorWMIMissingMachine))
+				if (!base.Validate(txtRemoteComputer, !(string.IsNullOrEmpty(txtRemoteComputer.Text)), R.ErrorWMIMissingMachine))
 					return;
 
 
 				if (chkSpecificUser.IsChecked == true)
 				{
-					if (!base.Validate(txtUserName, !(string.IsNullOrEmpty(txtUserName.Text)), __TNS__WMI__.ErrorWMIMissingUsername))
+					if (!base.Validate(txtUserName, !(string.IsNullOrEmpty(txtUserName.Text)), R.ErrorWMIMissingUsername))
 						return;
 				}
 			}
 
 			// The interval is checked twice: first for emptiness, then that it parses as a whole
 			// number after trimming.
-			if (!base.Validate(txtInterval, !(string.IsNullOrEmpty(txtInterval.Text)), __TNS__WMI__.ErrorWMIMissingInterval))
+			if (!base.Validate(txtInterval, !(string.IsNullOrEmpty(txtInterval.Text)), R.ErrorWMIMissingInterval))
 				return;
 
 			var interval = (int)0;
 
-			if (!base.Validate(txtInterval, Int32.TryParse(txtInterval.Text.Trim(), out interval), __TNS__WMI__.ErrorWMIBadInterval))
+			if (!base.Validate(txtInterval, Int32.TryParse(txtInterval.Text.Trim(), out interval), R.ErrorWMIBadInterval))
 				return;
 
 			args.IsValid = true;
@@ -282,10 +282,10 @@ namespace AutoMate.Triggers.Stock.UI.Editors
 				// Remote mode requires both a machine name and a username before the query builder
 				// can connect.
 				if (radUseRemote.IsChecked == true)
-					if (!base.Validate(txtRemoteComputer, !(string.IsNullOrEmpty(txtRemoteComputer.Text)), __TNS__WMI__.ErrorWMIMissingMachine))
+					if (!base.Validate(txtRemoteComputer, !(string.IsNullOrEmpty(txtRemoteComputer.Text)), R.ErrorWMIMissingMachine))
 						return;
 				if (radUseRemote.IsChecked == true)
-					if (!base.Validate(txtUserName, !(string.IsNullOrEmpty(txtUserName.Text)), __TNS__WMI__.ErrorWMIMissingUsername))
+					if (!base.Validate(txtUserName, !(string.IsNullOrEmpty(txtUserName.Text)), R.ErrorWMIMissingUsername))
 						return;
 
 				userinfo.IsRemote = true;
