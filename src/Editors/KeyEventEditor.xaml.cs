@@ -45,8 +45,8 @@ namespace AutoMate.Triggers.Stock.UI.Editors {
             }
 
             cmbProcesses.ItemsSource = ProcessNames;
-            TriggerChanged += PerformanceEditor_TriggerChanged;
-            TriggerValidating += PerformanceEditor_TriggerValidating;
+            TriggerChanged += KeyEventEditor_TriggerChanged;
+            TriggerValidating += KeyEventEditor_TriggerValidating;
         }
 
         #endregion Construction
@@ -64,11 +64,11 @@ namespace AutoMate.Triggers.Stock.UI.Editors {
 
         #region Methods
 
-        private void PerformanceEditor_TriggerChanged(object sender, TriggerChangedEventArgs args) {
+        private void KeyEventEditor_TriggerChanged(object sender, TriggerChangedEventArgs args) {
             expGeneral.IsExpanded = true;
         }
 
-        private void PerformanceEditor_TriggerValidating(object sender, TriggerValidatingEventArgs args) {
+        private void KeyEventEditor_TriggerValidating(object sender, TriggerValidatingEventArgs args) {
             // Starts invalid so any failed check returns with the trigger unsaved.
             args.IsValid = false;
 

@@ -64,7 +64,7 @@ namespace AutoMate.Triggers.Stock.UI.Editors
 			listCustomTimes.ItemsSource = CustomTimes;
 			cmbCountry.ItemsSource = HolidaysCountry;
 
-			TriggerChanged += TriggerEditorOne_TriggerChanged;
+			TriggerChanged += ScheduleEditor_TriggerChanged;
 			TriggerChanging += ScheduleEditor_TriggerChanging;
 			TriggerValidating += ScheduleEditor_TriggerValidating;
 		}
@@ -133,7 +133,7 @@ namespace AutoMate.Triggers.Stock.UI.Editors
 		/// Loads the binder's values into the controls, the reverse of
 		/// ScheduleEditor_TriggerChanging.
 		/// </summary>
-		private void TriggerEditorOne_TriggerChanged(object sender, TriggerChangedEventArgs args)
+		private void ScheduleEditor_TriggerChanged(object sender, TriggerChangedEventArgs args)
 		{
 			var scheduleBinder = (ScheduleBinder)args.Binder;
 

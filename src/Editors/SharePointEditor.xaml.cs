@@ -25,78 +25,78 @@ namespace AutoMate.Triggers.Stock.UI.Editors
 		{
 			InitializeComponent();
 
-			this.TriggerChanged += new TriggerChangedEventHandler(this.FileEditor_TriggerChanged);
-			this.TriggerChanging += new TriggerChangingEventHandler(this.FileEditor_TriggerChanging);
-			this.TriggerValidating += new TriggerValidatingEventHandler(this.FileEditor_TriggerValidating);
+			this.TriggerChanged += new TriggerChangedEventHandler(this.SharePointEditor_TriggerChanged);
+			this.TriggerChanging += new TriggerChangingEventHandler(this.SharePointEditor_TriggerChanging);
+			this.TriggerValidating += new TriggerValidatingEventHandler(this.SharePointEditor_TriggerValidating);
 		}
 		#endregion
 
 		#region event handlers
 
-		private void FileEditor_TriggerChanging(object sender, TriggerChangingEventArgs args)
+		private void SharePointEditor_TriggerChanging(object sender, TriggerChangingEventArgs args)
 		{
-			var b = args.Binder as SharePointBinder;
+			var binder = args.Binder as SharePointBinder;
 			// The password box is not data-bound, so its value is copied into the binder before
 			// the trigger is saved.
-			b.Password = txtPassword.Password;
+			binder.Password = txtPassword.Password;
 		}
 
-		private void FileEditor_TriggerChanged(object sender, TriggerChangedEventArgs args)
+		private void SharePointEditor_TriggerChanged(object sender, TriggerChangedEventArgs args)
 		{
-			var b = args.Binder as SharePointBinder;
+			var binder = args.Binder as SharePointBinder;
 			// Reload the password box from the binder whenever a different trigger is loaded,
 			// keeping the two in sync.
-			txtPassword.Password = b.Password;
+			txtPassword.Password = binder.Password;
 			expGeneral.IsExpanded = true;
 		}
-		private void FileEditor_TriggerValidating(object sender, TriggerValidatingEventArgs args)
+		private void SharePointEditor_TriggerValidating(object sender, TriggerValidatingEventArgs args)
 		{
 			// Starts invalid so that any early return below leaves the trigger rejected; only the
 			// final line marks it valid.
 			args.IsValid = false;
-			var b = args.Binder as SharePointBinder;
+			var binder = args.Binder as SharePointBinder;
 			if (!base.Validate(txtSiteURL, !string.IsNullOrWhiteSpace(txtSiteURL.Text), R.ErrorSharePointMissingSiteURL))
 				return;
 
 			// The list name is only required when the scope is a single list; other scopes save
 			// without it.
-			if (b.Scope == ScopeType.List)
+			if (binder.Scope == ScopeType.List)
 				if (!base.Validate(txtList, !string.IsNullOrWhiteSpace(txtList.Text), R.ErrorSharePointMissingList))
 					return;
 
-			if (!b.ItemAdded &&
-					!b.ItemUpdated &&
-					!b.ItemDeleted &&
-					!b.ItemCheckedIn &&
-					!b.ItemCheckedOut &&
-					!b.ItemUncheckedOut &&
-					!b.ItemFileMoved &&
-					!b.ItemAttachmentAdded &&
-					!b.ItemAttachmentDeleted &&
-					!b.FieldAdded &&
-					!b.FieldUpdated &&
-					!b.FieldDeleted &&
-					!b.EmailReceived &&
-					!b.WorkflowStarted &&
-					!b.WorkflowPostponed &&
-					!b.WorkflowCompleted &&
-					!b.ListAdded &&
-					!b.ListDeleted &&
-					!b.GroupAdded &&
-					!b.GroupUpdated &&
-					!b.GroupDeleted &&
-					!b.GroupUserAdded &&
-					!b.GroupUserDeleted &&
-					!b.RoleDefinitionAdded &&
-					!b.RoleDefinitionUpdated &&
-					!b.RoleDefinitionDeleted &&
-					!b.RoleAssignmentAdded &&
-					!b.RoleAssignmentDeleted)
+			if (!binder.ItemAdded &&
+					!binder.ItemUpdated &&
+					!binder.ItemDeleted &&
+					!binder.ItemCheckedIn &&
+					!binder.ItemCheckedOut &&
+					!binder.ItemUncheckedOut &&
+					!binder.ItemFileMoved &&
+					!binder.ItemAttachmentAdded &&
+					!binder.ItemAttachmentDeleted &&
+					!binder.FieldAdded &&
+					!binder.FieldUpdated &&
+					!binder.FieldDeleted &&
+					!binder.EmailReceived &&
+					!binder.WorkflowStarted &&
+					!binder.WorkflowPostponed &&
+					!binder.WorkflowCompleted &&
+					!binder.ListAdded &&
+					!binder.ListDeleted &&
+					!binder.GroupAdded &&
+					!binder.GroupUpdated &&
+					!binder.GroupDeleted &&
+					!binder.GroupUserAdded &&
+					!binder.GroupUserDeleted &&
+					!binder.RoleDefinitionAdded &&
+					!binder.RoleDefinitionUpdated &&
+					!binder.RoleDefinitionDeleted &&
+					!binder.RoleAssignmentAdded &&
+					!binder.RoleAssignmentDeleted)
 				if (!base.ValidatePlain(chbItemAdded, false, R.ErrorSharePointNoWatch))
 					return;
 
 			//users
-			if (b.UserMode == FileUserMode.UseSpecific)
+			if (binder.UserMode == FileUserMode.UseSpecific)
 				if (!base.Validate(txtUsername, !(string.IsNullOrEmpty(txtUsername.Text)), R.ErrorSharePointMissingUsername))
 					return;
 

@@ -56,7 +56,7 @@ namespace AutoMate.Triggers.Stock.UI.Editors
 			base.TriggerChanged += this.WMIEditor_TriggerChanged;
 			base.TriggerChanging += this.WMIEditor_TriggerChanging;
 			base.TriggerValidating += this.WMIEditor_TriggerValidating;
-			base.EditorDestroying += this.WMIQueryEditor_EditorDestroying;
+			base.EditorDestroying += this.WMIEditor_EditorDestroying;
 			// The collection is created before the worker starts, because the worker adds to it
 			// through the dispatcher.
 			this.Namespaces = new ObservableCollection<string>();
@@ -139,14 +139,14 @@ namespace AutoMate.Triggers.Stock.UI.Editors
 
 		private void WMIEditor_TriggerChanging(object sender, TriggerChangingEventArgs args)
 		{
-			var b = args.Binder as WMIBinder;
-			b.Password = txtPassword.Password;
+			var binder = args.Binder as WMIBinder;
+			binder.Password = txtPassword.Password;
 		}
 
 		private void WMIEditor_TriggerChanged(object sender, TriggerChangedEventArgs args)
 		{
-			var b = args.Binder as WMIBinder;
-			txtPassword.Password = b.Password;
+			var binder = args.Binder as WMIBinder;
+			txtPassword.Password = binder.Password;
 			expGeneral.IsExpanded = true;
 		}
 
@@ -323,7 +323,7 @@ namespace AutoMate.Triggers.Stock.UI.Editors
 		#endregion
 
 		#region editor events
-		private void WMIQueryEditor_EditorDestroying(object sender, EventArgs args)
+		private void WMIEditor_EditorDestroying(object sender, EventArgs args)
 		{
 			// Only a running worker needs stopping; cancellation is requested and the worker
 			// checks for it between namespaces.
