@@ -280,26 +280,26 @@ namespace AutoMate.Triggers.Stock.UI.Editors
 		private static Dictionary<string, List<HolidayViewModel>> GenerateHolidayCollections(string holidayData)
 		{
 			var holidays = new Dictionary<string, List<HolidayViewModel>>();
-			string[] files = holidayData.Split('[');
+			string[] sections = holidayData.Split('[');
 
-			for (int i = 0; i < files.Length; i++)
+			for (int i = 0; i < sections.Length; i++)
 			{
-				if (!string.IsNullOrEmpty(files[i].Trim()))
+				if (!string.IsNullOrEmpty(sections[i].Trim()))
 				{
-					string[] nations = files[i].Split(Environment.NewLine.ToCharArray());
+					string[] lines = sections[i].Split(Environment.NewLine.ToCharArray());
 					var dates = new List<HolidayViewModel>();
 
-					for (int j = 1; j < nations.Length; j++)
+					for (int j = 1; j < lines.Length; j++)
 					{
 						// Splitting on '\r' and '\n' separately leaves an empty string between
 						// each pair. Those are skipped here.
-						if (!string.IsNullOrEmpty(nations[j]))
+						if (!string.IsNullOrEmpty(lines[j]))
 						{
-							dates.Add(new HolidayViewModel(nations[j]));
+							dates.Add(new HolidayViewModel(lines[j]));
 						}
 					}
 
-					holidays.Add(nations[0].Substring(0, nations[0].IndexOf(']')), dates);
+					holidays.Add(lines[0].Substring(0, lines[0].IndexOf(']')), dates);
 				}
 			}
 
@@ -651,13 +651,13 @@ namespace AutoMate.Triggers.Stock.UI.Editors
 				// Copied first for the same reason. Removing from the binder's HolidayCountries
 				// updates listHolidays through its ItemsSource binding.
 				var deleteList = new List<string>();
-				foreach (string vm in listHolidays.SelectedItems)
+				foreach (string country in listHolidays.SelectedItems)
 				{
-					deleteList.Add(vm);
+					deleteList.Add(country);
 				}
 
-				foreach (string vm in deleteList)
-					ScheduleBinder.HolidayCountries.Remove(vm);
+				foreach (string country in deleteList)
+					ScheduleBinder.HolidayCountries.Remove(country);
 			}
 		}
 

@@ -201,11 +201,11 @@ namespace AutoMate.Triggers.Stock.UI.Editors
 			{
 				string path = @"\\.\" + root;
 				var scope = new ManagementScope(path);
-				using var nScope = new ManagementClass(scope, new ManagementPath("__namespace"), null);
+				using var nsClass = new ManagementClass(scope, new ManagementPath("__namespace"), null);
 				// A 3-second timeout keeps one unresponsive namespace from stalling the whole
 				// scan.
-				nScope.Options.Timeout = new TimeSpan(0, 0, 3);
-				using var instances = nScope.GetInstances();
+				nsClass.Options.Timeout = new TimeSpan(0, 0, 3);
+				using var instances = nsClass.GetInstances();
 				foreach (ManagementObject o in instances)
 				{
 					// if pending cancel requested, don't execute 

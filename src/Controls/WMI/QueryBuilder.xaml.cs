@@ -83,7 +83,7 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
             Values,
         }
         public delegate void FetchListDelegate(string val);
-        public delegate void FetchListDelegate2(List<string> val);
+        public delegate void FetchStringListDelegate(List<string> val);
         public delegate void FetchListValDelegate(List<ValueItem> Item);
         public delegate void SetFocusDelegate(TextBox txtbox);
         public delegate void WndDelegate();
@@ -875,12 +875,12 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
 
                         // Each namespace is added on the UI thread as soon as it is found, so the
                         // list fills while the scan continues.
-                        string ns0 = root + @"\" + ns["Name"].ToString();
+                        string nsPath = root + @"\" + ns["Name"].ToString();
                         listNamespace.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal,
-                          new FetchListDelegate(this.AddNamespace), ns0);
+                          new FetchListDelegate(this.AddNamespace), nsPath);
                         //Recursive call
 
-                        GetWmiNameSpaces(@ns0, e);
+                        GetWmiNameSpaces(nsPath, e);
                         // Stops unwinding once a deeper call has flagged cancellation.
                         if (e.Cancel) return false;
                     }
@@ -977,12 +977,12 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
                 // meta_class returns class definitions rather than instances.
                 WqlObjectQuery query = new WqlObjectQuery("select * from meta_class");
 
-                using ManagementObjectSearcher result = new ManagementObjectSearcher(Scope, query, enumOptions);
-                result.Options.Timeout = new TimeSpan(0, 0, 0, 3);
+                using ManagementObjectSearcher searcher = new ManagementObjectSearcher(Scope, query, enumOptions);
+                searcher.Options.Timeout = new TimeSpan(0, 0, 0, 3);
 
 
 
-                using ManagementObjectCollection retCollection = result.Get();
+                using ManagementObjectCollection retCollection = searcher.Get();
 
                 List<string> classList = new List<string>();
                 classList.Clear();
@@ -1018,7 +1018,7 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
                     if (classList.Count > 40)
                     {
                         listClass.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new TimeSpan(1, 0, 0, 0),
-                        new FetchListDelegate2(this.AddClass), classList);
+                        new FetchStringListDelegate(this.AddClass), classList);
                         classList.Clear();
 
                     }
@@ -1027,7 +1027,7 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
                 if (classList.Count > 0)
                 {
                     listClass.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new TimeSpan(1, 0, 0, 0),
-                    new FetchListDelegate2(this.AddClass), classList);
+                    new FetchStringListDelegate(this.AddClass), classList);
                     classList.Clear();
                 }
             }
@@ -1217,11 +1217,11 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
                 ConnectServer(out Scope, this.Namespace);
                 string querystring = "select * from " + this.Class;
 
-                using ManagementObjectSearcher query = new ManagementObjectSearcher(Scope, new WqlObjectQuery(querystring), null);
-                using ManagementObjectCollection coll1 = query.Get();
+                using ManagementObjectSearcher searcher = new ManagementObjectSearcher(Scope, new WqlObjectQuery(querystring), null);
+                using ManagementObjectCollection instances = searcher.Get();
                 int i = 1;
                 List<ValueItem> valueItemList = new List<ValueItem>();
-                foreach (ManagementObject value in coll1)
+                foreach (ManagementObject instance in instances)
                 {
                     if (this.bwValue.CancellationPending)
                     {
@@ -1234,29 +1234,29 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
                     gdValue_Cursor = "AppStarting";
 
                     //always set the parent                    
-                    string tempParent = string.Format("Object {0}", i);
+                    string instanceLabel = string.Format("Object {0}", i);
 
                     //loop thru all the selected properties
                     foreach (string key in Properties_Passin)
                     {
                         if (!this.bwValue.CancellationPending)
                         {
-                            if (value.Properties[key].IsArray || value.GetPropertyValue(key) == null)
+                            if (instance.Properties[key].IsArray || instance.GetPropertyValue(key) == null)
                             {
                                 continue;
 
                             }
-                            if (new[] { "String", "DateTime", "Reference" }.Contains(value.Properties[key].Type.ToString()))
+                            if (new[] { "String", "DateTime", "Reference" }.Contains(instance.Properties[key].Type.ToString()))
                             {
-                                string condition = temp + key + " = '" + value.GetPropertyValue(key).ToString().TrimEnd().Replace(@"\", @"\\").Replace("'", @"\'") + "'";
-                                ValueItem item = new ValueItem(condition, tempParent);
+                                string condition = temp + key + " = '" + instance.GetPropertyValue(key).ToString().TrimEnd().Replace(@"\", @"\\").Replace("'", @"\'") + "'";
+                                ValueItem item = new ValueItem(condition, instanceLabel);
                                 valueItemList.Add(item);
 
                             }
                             else
                             {
-                                string condition = temp + key + " = " + value.GetPropertyValue(key).ToString().TrimEnd();
-                                ValueItem item = new ValueItem(condition, tempParent);
+                                string condition = temp + key + " = " + instance.GetPropertyValue(key).ToString().TrimEnd();
+                                ValueItem item = new ValueItem(condition, instanceLabel);
                                 valueItemList.Add(item);
                             }
 
