@@ -232,13 +232,9 @@ namespace AutoMate.Triggers.Stock.UI
 
         public bool IsTriggerActive(Trigger trigger)
         {
-            bool isActive = false;
-
             string guid = GetTriggerGuid(trigger);
             // The guid can be null here when the trigger has no licence id.
-            isActive = m_TriggerUILibrary.IsTriggerActive(guid);
-
-            return isActive;
+            return m_TriggerUILibrary.IsTriggerActive(guid);
         }
 
         /// <summary>
@@ -246,12 +242,10 @@ namespace AutoMate.Triggers.Stock.UI
         /// </summary>
         public bool IsTriggerConstructActive(TriggerType triggerType)
         {
-            bool isActive = false;
-
             if (m_TriggerTypeTriggers.ContainsKey(triggerType))
                 return IsTriggerActive(m_TriggerTypeTriggers[triggerType]);
             else
-                return isActive;
+                return false;
         }
     }
 }

@@ -190,7 +190,6 @@ namespace AutoMate.Triggers.Stock.UI.Editors
             PerformanceCounterCategory performanceCounterCategory = new PerformanceCounterCategory(category, machine);
             try
             {
-                string[] instanceNames = performanceCounterCategory.GetInstanceNames();
                 aInstances.AddRange(performanceCounterCategory.GetInstanceNames());
             }
             catch

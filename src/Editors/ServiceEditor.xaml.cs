@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using System.Collections.ObjectModel;
 using System.ServiceProcess;
 using System.Windows;
 using AutoMate.Triggers.Stock;

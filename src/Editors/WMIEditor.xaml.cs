@@ -123,7 +123,7 @@ namespace AutoMate.Triggers.Stock.UI.Editors
 			bw = new BackgroundWorker();
 			bw.WorkerReportsProgress = true;
 			bw.WorkerSupportsCancellation = true;
-			bw.DoWork += new DoWorkEventHandler(dowork);
+			bw.DoWork += dowork;
 
 			bw.RunWorkerAsync();
 		}
@@ -179,7 +179,7 @@ namespace AutoMate.Triggers.Stock.UI.Editors
 			if (!base.Validate(txtInterval, !(string.IsNullOrEmpty(txtInterval.Text)), R.ErrorWMIMissingInterval))
 				return;
 
-			var interval = (int)0;
+			var interval = 0;
 
 			if (!base.Validate(txtInterval, Int32.TryParse(txtInterval.Text.Trim(), out interval), R.ErrorWMIBadInterval))
 				return;
@@ -301,7 +301,7 @@ namespace AutoMate.Triggers.Stock.UI.Editors
 			qb.SendQuery += OnQueryReceived;
 			// The handler is removed after the modal dialog closes so the dialog does not keep a
 			// reference to this editor.
-			var ret = qb.ShowDialog();
+			qb.ShowDialog();
 			qb.SendQuery -= OnQueryReceived;
 		}
 

@@ -10,7 +10,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Management;
-using EnumerationOptions = System.Management.EnumerationOptions;
 using System.IO;
 using System.Reflection;
 using AutoMate.Triggers;
@@ -519,7 +518,7 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
 
             bw.WorkerReportsProgress = true;
             bw.WorkerSupportsCancellation = true;
-            bw.DoWork += new DoWorkEventHandler(dowork);
+            bw.DoWork += dowork;
 
         }
         /// <summary>
@@ -610,9 +609,9 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
         void startClassBW()
         {
 
-            Classes.Clear(); ;
-            Properties.Clear(); ;
-            Values.Clear(); ;
+            Classes.Clear();
+            Properties.Clear();
+            Values.Clear();
             try
             {
 
@@ -802,7 +801,7 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
             ConnOpts.Impersonation = ImpersonationLevel.Impersonate;
             ConnOpts.EnablePrivileges = true;
             // The connect timeout is 5 seconds.
-            ConnOpts.Timeout = new TimeSpan(0, 0, 0, 5); ;
+            ConnOpts.Timeout = new TimeSpan(0, 0, 0, 5);
 
             if (!Userinfo.IsRemote)
             {
@@ -971,13 +970,12 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
                 }
                 ManagementScope Scope;
                 ConnectServer(out Scope, this.Namespace);
-                EnumerationOptions enumOptions = null;
 
 
                 // meta_class returns class definitions rather than instances.
                 WqlObjectQuery query = new WqlObjectQuery("select * from meta_class");
 
-                using ManagementObjectSearcher searcher = new ManagementObjectSearcher(Scope, query, enumOptions);
+                using ManagementObjectSearcher searcher = new ManagementObjectSearcher(Scope, query, null);
                 searcher.Options.Timeout = new TimeSpan(0, 0, 0, 3);
 
 
@@ -985,7 +983,6 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
                 using ManagementObjectCollection retCollection = searcher.Get();
 
                 List<string> classList = new List<string>();
-                classList.Clear();
                 foreach (ManagementObject WmiClass in retCollection)
                 {
 
@@ -1113,8 +1110,6 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
                 }
                 ManagementScope Scope;
                 ConnectServer(out Scope, this.Namespace);
-                // opt is built but never passed to the class.
-                ObjectGetOptions opt = new ObjectGetOptions(null, TimeSpan.MaxValue, true);
 
                 using ManagementClass classInstance = new ManagementClass(Scope,
                                                 new ManagementPath(this.Class), null);
@@ -1203,8 +1198,6 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
         /// </summary>
         private bool FetchValuesFromWMI(DoWorkEventArgs e)
         {
-            // Always empty. It is a prefix for every condition.
-            string temp = "";
             try
             {
                 if (this.bwValue.CancellationPending)
@@ -1248,14 +1241,14 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
                             }
                             if (new[] { "String", "DateTime", "Reference" }.Contains(instance.Properties[key].Type.ToString()))
                             {
-                                string condition = temp + key + " = '" + instance.GetPropertyValue(key).ToString().TrimEnd().Replace(@"\", @"\\").Replace("'", @"\'") + "'";
+                                string condition = key + " = '" + instance.GetPropertyValue(key).ToString().TrimEnd().Replace(@"\", @"\\").Replace("'", @"\'") + "'";
                                 ValueItem item = new ValueItem(condition, instanceLabel);
                                 valueItemList.Add(item);
 
                             }
                             else
                             {
-                                string condition = temp + key + " = " + instance.GetPropertyValue(key).ToString().TrimEnd();
+                                string condition = key + " = " + instance.GetPropertyValue(key).ToString().TrimEnd();
                                 ValueItem item = new ValueItem(condition, instanceLabel);
                                 valueItemList.Add(item);
                             }
@@ -1777,7 +1770,7 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
             }
 
             string topic = @"::\Advanced\WMI_Query_Builder.htm";
-            string fileLocation = Path.Combine(ApplicationPath, ((TriggerLibrary)typedParent.UILibrary).Suite == HostSuite.Server ? "bpa.chm" : "am.chm");
+            string fileLocation = Path.Combine(ApplicationPath, typedParent.UILibrary.Suite == HostSuite.Server ? "bpa.chm" : "am.chm");
             string helpPath = fileLocation + topic;
 
             if (!string.IsNullOrWhiteSpace(topicId))
