@@ -1445,7 +1445,7 @@ namespace AutoMate.Triggers.Stock.UI.Controls.WMI
             {
                 if (this.bwCheckWorkers.IsBusy)
                 {
-                    this.bwCheckWorkers.DoWork -= new DoWorkEventHandler(this.bwValue_DoWork);
+                    this.bwCheckWorkers.DoWork -= new DoWorkEventHandler(this.bwCheckWorkers_DoWork);
                     this.bwCheckWorkers.CancelAsync();
                     this.bwCheckWorkers.Dispose();
                 }
